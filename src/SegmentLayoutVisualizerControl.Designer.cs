@@ -1,0 +1,45 @@
+using System.Windows.Forms;
+
+namespace Win16NewExecutableFormatViewer
+{
+    partial class SegmentLayoutVisualizerControl
+    {
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        #region Component Designer generated code
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            // 
+            // SegmentLayoutVisualizerControl
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.Name = "SegmentLayoutVisualizerControl";
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.SegmentLayoutVisualizerControl_Paint);
+            this.ResumeLayout(false);
+        }
+        #endregion
+    }
+}
