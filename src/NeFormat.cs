@@ -119,7 +119,7 @@ namespace Win16NewExecutableFormatViewer
             EntryTable.Load(neheaderaddress + NeHeader.EntryTableOffset, NeHeader.EntryTableLength, Data);
 
             SegmentTable = new CSegmentTable();
-            SegmentTable.Load(neheaderaddress + NeHeader.SegmentTableOffset, NeHeader.SegmentTableCount, Data);
+            SegmentTable.Load(neheaderaddress + NeHeader.SegmentTableOffset, NeHeader.SegmentTableCount, NeHeader.FileAlnSzShftCnt, Data);
 
             if (!ExportsOnly)
             {
@@ -313,8 +313,8 @@ namespace Win16NewExecutableFormatViewer
             }
 
             /// <summary>
-            /// Keeps only bytes from 0x20 to 0x77, reading from Start up to but not including End.
-            /// For example, the bytes 0x0D 0x41 0x7A give "A".
+            /// Keeps only printable ASCII, bytes from 0x20 to 0x7E, reading from Start up to but not
+            /// including End. For example, the bytes 0x0D 0x41 0x7A give "Az".
             /// </summary>
             public void LoadContentString(byte[] Data, int Start, long End)
             {
@@ -324,7 +324,7 @@ namespace Win16NewExecutableFormatViewer
                 {
                     byte b = Data[index];
 
-                    if (b >= 0x20 && b < 0x78)
+                    if (b >= 0x20 && b < 0x7F)
                     {
                         sb.Append( ((char)b).ToString() );
                     }
@@ -579,12 +579,18 @@ namespace Win16NewExecutableFormatViewer
                 byte tablenum = reader.ReadByte();
                 int entryindex = 1; //entry table index is 1-based
 
-                // Parsing stops at the first bundle whose count or indicator byte is zero.
-                while (tableentries > 0 && tablenum > 0)
+                // Parsing stops at the first bundle whose count byte is zero.
+                while (tableentries > 0)
                 {
+                    // An indicator byte of zero stands for that many unused ordinals, with no
+                    // entry bytes.
+                    if (tablenum == 0)
+                    {
+                        entryindex += tableentries;
+                    }
                     // Moveable entries are 6 bytes each: a flag byte, two bytes kept as Int3F, a
                     // segment number byte and an offset word.
-                    if (tablenum == 0xff) // moveable
+                    else if (tablenum == 0xff) // moveable
                     {
                         for (int t = 1; t <= tableentries; t++, entryindex++)
                         {
@@ -679,7 +685,7 @@ namespace Win16NewExecutableFormatViewer
             {
                 DataSegment = 1,
                 LoaderAllocatedMemory = 2,
-                SegmentIsLoaded = 3,
+                SegmentIsLoaded = 4,
                 Movable = 0x10,
                 Sharable = 0x20,
                 Preload = 0x40,
@@ -701,7 +707,7 @@ namespace Win16NewExecutableFormatViewer
                 public bool CodeSegment { get { return (Flags & 1) == 0; } }
                 public bool DataSegment { get { return (Flags & 1) > 0; } }
                 public bool LoaderAllocated { get { return (Flags & 2) > 0; } }
-                public bool SegmentIsLoaded { get { return (Flags & 3) > 0; } }
+                public bool SegmentIsLoaded { get { return (Flags & 4) > 0; } }
 
                 public bool Movable { get { return (Flags & 0x10) > 0; } }
                 public bool Fixed { get { return (Flags & 0x10) == 0; } }
@@ -725,9 +731,9 @@ namespace Win16NewExecutableFormatViewer
 
             /// <summary>
             /// Reads Count records starting at Address. Address must already include the NE header
-            /// base.
+            /// base. AlignShift is the header's alignment shift count.
             /// </summary>
-            public void Load(int Address, int Count, byte[] Data)
+            public void Load(int Address, int Count, int AlignShift, byte[] Data)
             {
                 var reader = new BinaryReader(new MemoryStream(Data));
 
@@ -750,9 +756,9 @@ namespace Win16NewExecutableFormatViewer
                         item.Length = 64 * 1024;
                     }
                        
-                    // The stored offset is in 16-byte units. For example, 0x0123 becomes file
-                    // offset 0x1230. The header's alignment shift count is not applied here.
-                    item.FileOffset = item.FileOffset << 4;
+                    // The stored offset is in units of 2^AlignShift bytes. For example, 0x0123
+                    // becomes file offset 0x1230 with a shift count of 4.
+                    item.FileOffset = item.FileOffset << AlignShift;
 
                     SegmentTable.Add(item);
                 }
@@ -940,8 +946,8 @@ namespace Win16NewExecutableFormatViewer
         }
 
         /// <summary>
-        /// One segment's bytes plus, for code segments, the relocation records that follow those
-        /// bytes in the file.
+        /// One segment's bytes plus, when its flags have ContainsRelocData, the relocation records
+        /// that follow those bytes in the file.
         /// </summary>
         public class CSegment
         {
@@ -983,10 +989,10 @@ namespace Win16NewExecutableFormatViewer
                     System.Buffer.BlockCopy(segdata, 0, seg.Data, 0, segdata.Length);
 
 
-                    // Relocation data is read only for code segments. It begins immediately after
-                    // the segment bytes, so the stream position left by ReadBytes is relied on
-                    // here.
-                    if (item.CodeSegment)
+                    // Relocation data is read only for segments flagged ContainsRelocData. It begins
+                    // immediately after the segment bytes, so the stream position left by ReadBytes
+                    // is relied on here.
+                    if (item.ContainsRelocData)
                     {
                         // A count word, followed by that many 8-byte records.
                         var numrelocs = reader.ReadUInt16();
@@ -1766,12 +1772,7 @@ namespace Win16NewExecutableFormatViewer
                             }
                             parent = parents.Pop();
                         }
-                        while (parent.IsEnd);
-
-                        if (parent == RootItem && item.IsEnd)
-                        {
-                            return;
-                        }
+                        while (item.IsEnd);
                     }
                 }
             }

@@ -25,16 +25,22 @@ namespace Win16NewExecutableFormatViewer
 
         public List<NeFormat.CResource> Resources = null;
 
+        void vScrollBar1_ValueChanged(object sender, EventArgs e)
+        {
+            Invalidate();
+        }
+
         /// <summary>
-        /// Draws every resource top to bottom. YPos is passed by ref so each painter advances the
-        /// shared cursor below whatever it drew.
+        /// Draws every resource top to bottom, starting the scroll value's number of font lines
+        /// above the top. YPos is passed by ref so each painter advances the shared cursor below
+        /// whatever it drew.
         /// </summary>
         void ResourceViewerControl_Paint(object sender, PaintEventArgs e)
         {
             if (null == Resources)
                 return;
 
-            int YPos = 5;
+            int YPos = 5 - vScrollBar1.Value * Font.Height;
             foreach (var resource in Resources)
             {
                 var typesize = e.Graphics.MeasureString(resource.HeaderItem.TypeIDName, this.Font);
@@ -58,6 +64,11 @@ namespace Win16NewExecutableFormatViewer
                     Paint_DialogResource(resource as NeFormat.CDialogResource, ref YPos, e.Graphics);
 
             }
+
+            // The range covers the height just drawn, in font lines, and a page is the lines that
+            // fit in the window.
+            vScrollBar1.LargeChange = Math.Max(1, ClientRectangle.Height / Font.Height);
+            vScrollBar1.Maximum = (YPos + vScrollBar1.Value * Font.Height) / Font.Height;
         }
 
         void Paint_DialogResource(NeFormat.CDialogResource dialog, ref int YPos, Graphics graphics)
