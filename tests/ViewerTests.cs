@@ -250,7 +250,7 @@ namespace Win16NewExecutableFormatViewer.Tests
             Assert.Equal(Color.White.ToArgb(), icon.IconImage.GetPixel(0, 0).ToArgb());
             Assert.Equal(Color.Black.ToArgb(), icon.IconImage.GetPixel(7, 0).ToArgb());
 
-            Assert.Contains(Color.Navy.ToArgb(), Colors(Draw(Form.resourceViewerControl1)).Select(c => c.ToArgb()));
+            Assert.Contains(Color.Bisque.ToArgb(), Colors(Draw(Form.resourceViewerControl1)).Select(c => c.ToArgb()));
         }
 
         [Fact]
