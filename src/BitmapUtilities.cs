@@ -22,8 +22,9 @@ namespace Win16NewExecutableFormatViewer
 		public static Bitmap GetImageFromBytes1bpp(byte[] Data, int width, int height, List<Color> ColorTable)
 		{
 			// Rows are stored bottom-up, so decoding fills from the last row upward; each row
-			// starts on a fresh byte.
+			// is padded to a multiple of four bytes.
 			Bitmap result = new Bitmap(width, height, PixelFormat.Format32bppArgb);
+			int stride = (width + 31) / 32 * 4;
 			int index = 0;
 			int x = 0;
 			int y = height - 1;
@@ -44,6 +45,7 @@ namespace Win16NewExecutableFormatViewer
 					if (y < 0)
 						break;
 					x = 0;
+					index = (height - 1 - y) * stride;
 					current = Data[index++];
 					mask = 0xFF;
 				}
@@ -59,6 +61,7 @@ namespace Win16NewExecutableFormatViewer
 		public static Bitmap GetImageFromBytes4bpp(byte[] Data, int width, int height, List<Color> ColorTable)
 		{
 			Bitmap result = new Bitmap(width, height, PixelFormat.Format32bppArgb);
+			int stride = (width * 4 + 31) / 32 * 4;
 			int index = 0;
 			int x = 0;
 			int y = height - 1;
@@ -77,6 +80,7 @@ namespace Win16NewExecutableFormatViewer
 					if (y < 0)
 						break;
 					x = 0;
+					index = (height - 1 - y) * stride;
 					current = Data[index++];
 					mask = 0xFF;
 				}

@@ -11,8 +11,6 @@ namespace Win16NewExecutableFormatViewer
         public Form1()
         {
             InitializeComponent();
-            // The layout map paints its MemoryLayout, so it needs one before any file is opened.
-            segmentLayoutVisualizerControl1.MemoryLayout = new NeFormat.CMemoryLayout();
         }
 
         private void openToolStripMenuItem_Click(object sender, EventArgs e)

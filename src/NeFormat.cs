@@ -39,6 +39,11 @@ namespace Win16NewExecutableFormatViewer
         {
             // Errors holds messages from this call only.
             Errors.Clear();
+            // What ExportsOnly skips must not be left over from an earlier Load.
+            ResourceTable = null;
+            Segments = new List<CSegment>();
+            Resources = new List<CResource>();
+            MemoryLayout = new CMemoryLayout();
 
             var reader = new BinaryReader(new MemoryStream(Data));
 
@@ -481,9 +486,9 @@ namespace Win16NewExecutableFormatViewer
                 InitStackSize = reader.ReadUInt16();
                 EntryPoint_IP = reader.ReadUInt16();
                 EntryPoint_CS = reader.ReadUInt16();
-                // SS is read before SP here. Keep that order if the reads change.
-                InitStack_SS = reader.ReadUInt16();
+                // SS:SP is stored like CS:IP, offset word first.
                 InitStack_SP = reader.ReadUInt16();
+                InitStack_SS = reader.ReadUInt16();
 
                 SegmentTableCount = reader.ReadUInt16();
                 ModRefs = reader.ReadUInt16();
@@ -530,7 +535,7 @@ namespace Win16NewExecutableFormatViewer
                 result.AppendFormat("InitStackSize = {0:X}h\r\n", InitStackSize);
 
                 result.AppendFormat("EntryPoint = {0:X}:{1:X}h\r\n", EntryPoint_CS, EntryPoint_IP);
-                result.AppendFormat("InitStack = {0:X}:{1:X}h\r\n", InitStack_SP, InitStack_SS);
+                result.AppendFormat("InitStack = {0:X}:{1:X}h\r\n", InitStack_SS, InitStack_SP);
                 result.AppendFormat("Segment Count = {0:X}h\r\n", SegmentTableCount);
                 result.AppendFormat("Module Reference Count = {0:X}h\r\n", ModRefs);
                 result.AppendFormat("Size of NonResident Names Table = {0:X}h\r\n", NonResidentNamesTableSize);
@@ -606,7 +611,7 @@ namespace Win16NewExecutableFormatViewer
                             EntryTable.Add(e);
                         }
                     }
-                    else if (tablenum != 0xfe) // fixed
+                    else // fixed, or constants (0xFE) in the same three-byte form
                     {
                         for (int t = 1; t <= tableentries; t++, entryindex++)
                         {
@@ -1562,17 +1567,17 @@ namespace Win16NewExecutableFormatViewer
                     ColorTable.Add(col);
                 }
 
-                // Height covers both masks, so each mask has Height / 2 rows. Each row is rounded
-                // up to whole bytes. For example, width 32 at 4 bpp gives 16 bytes per row, and
-                // with Height 64 that is 32 rows or 512 bytes.
+                // Height covers both masks, so each mask has Height / 2 rows. Each row is padded
+                // to a multiple of four bytes. For example, width 32 at 4 bpp gives 16 bytes per
+                // row, and with Height 64 that is 32 rows or 512 bytes.
                 long xorbits = (long)Width * BitCount;
-                int xorbytelength = CheckedMaskLength((long)(Height / 2) * ((xorbits / 8) + ((xorbits % 8) > 0 ? 1 : 0)), reader);
+                int xorbytelength = CheckedMaskLength((long)(Height / 2) * ((xorbits + 31) / 32 * 4), reader);
                 XorMask = reader.ReadBytes(xorbytelength);
                 
 
-                // The AND mask uses 1 bit per pixel. For example, width 32 and Height 64 give 4
-                // bytes x 32 rows = 128 bytes. It follows the XOR mask directly.
-                int andbytelength = CheckedMaskLength((long)(Height / 2) * ((Width / 8) + ((Width % 8) > 0 ? 1 : 0)), reader);
+                // The AND mask uses 1 bit per pixel, also in four-byte rows. For example, width 32
+                // and Height 64 give 4 bytes x 32 rows = 128 bytes. It follows the XOR mask directly.
+                int andbytelength = CheckedMaskLength((long)(Height / 2) * ((Width + 31L) / 32 * 4), reader);
                 AndMask = reader.ReadBytes(andbytelength);
 
                 XorMaskImage = BitmapUtilities.GetImageFromBytes(XorMask, Width, Height / 2, BitCount, Make(ColorTable));

@@ -176,7 +176,7 @@ namespace Win16NewExecutableFormatViewer
                 int XPos = 6 + Depth * 12;
                 var size = graphics.MeasureString(menuitem.Name, this.Font);
                 graphics.DrawString(menuitem.Name, this.Font, menuitem.IsGrayed ? Brushes.Gray : Brushes.Black, XPos, YPos + 1);
-                XPos += (XPos + (int)Math.Ceiling(size.Width));
+                XPos += (int)Math.Ceiling(size.Width);
                 if (menuitem.MenuId != 0)
                 {
                     XPos += 15;

@@ -40,7 +40,7 @@ namespace Win16NewExecutableFormatViewer
             Color.FromArgb(35,145,188)
         };
 
-        public NeFormat.CMemoryLayout MemoryLayout;
+        public NeFormat.CMemoryLayout MemoryLayout = new NeFormat.CMemoryLayout();
         float Increment;
         RectangleF SegmentRect;
 
@@ -53,7 +53,8 @@ namespace Win16NewExecutableFormatViewer
             Increment = Math.Min((this.ClientRectangle.Width - 6) / XCellCount, Math.Max(10, this.ClientRectangle.Height - 50) / YCellCount);
 
             SegmentRect = new Rectangle((int)Math.Ceiling((this.ClientRectangle.Width - XCellCount * Increment) / 2), 25, (int)Math.Ceiling(XCellCount * Increment), (int)Math.Ceiling(YCellCount * Increment));
-            e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(182, 149, 194)), SegmentRect);
+            using (var background = new SolidBrush(Color.FromArgb(182, 149, 194)))
+                e.Graphics.FillRectangle(background, SegmentRect);
 
             float XIncrement = Increment;
             float YIncrement = Increment;
@@ -100,12 +101,13 @@ namespace Win16NewExecutableFormatViewer
                         break;
                 }
                 if (color != Color.Empty)
-                    e.Graphics.FillRectangle(new SolidBrush(color), XPos, YPos, XIncrement, YIncrement);
+                    using (var brush = new SolidBrush(color))
+                        e.Graphics.FillRectangle(brush, XPos, YPos, XIncrement, YIncrement);
 
                 if ((item & 0x100) > 0)
                 {
-                    e.Graphics.FillRectangle(new SolidBrush(Color.Red), XPos + XIncrement / 2, YPos + YIncrement / 2, XIncrement / 2 - 3, YIncrement / 2 - 3);
-                    e.Graphics.DrawRectangle(new Pen(Color.WhiteSmoke), XPos + XIncrement / 2, YPos + YIncrement / 2, XIncrement / 2 - 3, YIncrement / 2 - 3);
+                    e.Graphics.FillRectangle(Brushes.Red, XPos + XIncrement / 2, YPos + YIncrement / 2, XIncrement / 2 - 3, YIncrement / 2 - 3);
+                    e.Graphics.DrawRectangle(Pens.WhiteSmoke, XPos + XIncrement / 2, YPos + YIncrement / 2, XIncrement / 2 - 3, YIncrement / 2 - 3);
                 }
                 FlipColors = !FlipColors;
                 column++;
@@ -152,13 +154,14 @@ namespace Win16NewExecutableFormatViewer
             e.Graphics.DrawString(Text, Font, Brushes.White, XPos - 1, YPos + 1);
             e.Graphics.DrawString(Text, Font, Brushes.White, XPos + 1, YPos - 1);
             e.Graphics.DrawString(Text, Font, Brushes.White, XPos + 1, YPos + 1);
-            e.Graphics.DrawString(Text, Font, new SolidBrush(Color.FromArgb(48, 25, 14)), XPos, YPos);
+            using (var label = new SolidBrush(Color.FromArgb(48, 25, 14)))
+                e.Graphics.DrawString(Text, Font, label, XPos, YPos);
         }
 
         /// <summary>
         /// Assumes Regions are in ascending address order and contiguous from address 0. Cells are
         /// handed out sequentially, and a cell belongs to the current region while the region's end
-        /// lies past the cell's start. MemoryLayout must be set before painting.
+        /// lies past the cell's start. Until a layout is set, the empty one gives an empty grid.
         /// </summary>
         int[] GetSegmentArray()
         {

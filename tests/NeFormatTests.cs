@@ -21,12 +21,13 @@ namespace Win16NewExecutableFormatViewer.Tests
         }
 
         [Fact]
-        public void EntryTableSkipsUnusedOrdinalsAndReadsOn()
+        public void EntryTableSkipsUnusedOrdinalsAndReadsConstantsAndOn()
         {
-            var file = new NeFile { EntryTable = new byte[] { 2, 1, 1, 0x10, 0, 1, 0x20, 0, 3, 0, 1, 1, 1, 0x30, 0, 0, 0 } };
+            var file = new NeFile { EntryTable = new byte[] { 2, 1, 1, 0x10, 0, 1, 0x20, 0, 3, 0, 1, 0xFE, 1, 0x34, 0x12, 1, 1, 1, 0x30, 0, 0, 0 } };
             var entries = Load(file).EntryTable.EntryTable;
-            Assert.Equal(new[] { 1, 2, 6 }, entries.Select(e => e.Index));
-            Assert.Equal(0x30, entries[2].SegmentOffset);
+            Assert.Equal(new[] { 1, 2, 6, 7 }, entries.Select(e => e.Index));
+            Assert.Equal(0x1234, entries[2].SegmentOffset);
+            Assert.Equal(0x30, entries[3].SegmentOffset);
         }
 
         [Fact]

@@ -34,11 +34,16 @@ namespace Win16NewExecutableFormatViewer.Tests
             0x10, "&Edit", 1, 201, "&Undo", 0, 0, "", 0x88, 202, "&Wrap",
             0x90, "&Help", 0x80, 301, "&About...");
 
+        /// <summary>
+        /// A 4-pixel-wide icon at 4 bpp whose rows are black, white, black, black. Both masks pad
+        /// each row to four bytes with 0xFF.
+        /// </summary>
         internal static byte[] IconBytes(uint Height)
         {
-            var xor = Enumerable.Repeat((byte)0xF0, 8).Cast<object>();
-            var and = Enumerable.Repeat((byte)0, 8).Cast<object>();
-            return NeFile.Bytes(new object[] { 40u, 8u, Height, 1, 1, 0u, 16u, 0u, 0u, 0u, 0u, 0u, 0x00FFFFFFu }.Concat(xor).Concat(and).ToArray());
+            var palette = Enumerable.Range(0, 16).Select(i => (object)(i == 15 ? 0x00FFFFFFu : 0u));
+            var xor = Enumerable.Repeat(new object[] { (byte)0x0F, (byte)0, (byte)0xFF, (byte)0xFF }, 4).SelectMany(row => row);
+            var and = Enumerable.Repeat(new object[] { (byte)0, (byte)0xFF, (byte)0xFF, (byte)0xFF }, 4).SelectMany(row => row);
+            return NeFile.Bytes(new object[] { 40u, 4u, Height, 1, 4, 0u, 16u, 0u, 0u, 0u, 0u }.Concat(palette).Concat(xor).Concat(and).ToArray());
         }
 
         /// <summary>
@@ -72,7 +77,7 @@ namespace Win16NewExecutableFormatViewer.Tests
             file.Resources.Add(new KeyValuePair<ushort, byte[]>(0x8006, strings.ToArray()));
             file.Resources.Add(new KeyValuePair<ushort, byte[]>(0x8009, NeFile.Bytes((byte)0x09, 0x4F, 101, (byte)0x91, 0x73, 102)));
             file.Resources.Add(new KeyValuePair<ushort, byte[]>(0x8005, NeFile.Bytes(0x80C80000u, (byte)0, 10, 20, 180, 60, "", "", "About Sample")));
-            file.Resources.Add(new KeyValuePair<ushort, byte[]>(0x8003, IconBytes(16)));
+            file.Resources.Add(new KeyValuePair<ushort, byte[]>(0x8003, IconBytes(8)));
             return file;
         }
 
@@ -247,8 +252,9 @@ namespace Win16NewExecutableFormatViewer.Tests
             Assert.Equal(new[] { "<CTRL> O", "<ALT> F4" }, accelerators.Select(a => a.ToString()));
             Assert.Equal("About Sample", resources.OfType<NeFormat.CDialogResource>().Single().Caption);
             var icon = resources.OfType<NeFormat.CIconResource>().Single();
-            Assert.Equal(Color.White.ToArgb(), icon.IconImage.GetPixel(0, 0).ToArgb());
-            Assert.Equal(Color.Black.ToArgb(), icon.IconImage.GetPixel(7, 0).ToArgb());
+            var row = new[] { Color.Black, Color.White, Color.Black, Color.Black }.Select(c => c.ToArgb());
+            for (int y = 0; y < 4; y++)
+                Assert.Equal(row, Enumerable.Range(0, 4).Select(x => icon.IconImage.GetPixel(x, y).ToArgb()));
 
             Assert.Contains(Color.Bisque.ToArgb(), Colors(Draw(Form.resourceViewerControl1)).Select(c => c.ToArgb()));
         }
