@@ -309,7 +309,7 @@ namespace Win16NewExecutableFormatViewer
 
             public override string ToString()
             {
-                if (signature != (ushort)0x5a4d) 
+                if (signature != 0x5a4d) 
                 { 
                     return "Not a valid MZ header - invalid signature";
                 }
@@ -1098,7 +1098,7 @@ namespace Win16NewExecutableFormatViewer
                     else if (Type == RelocType.InternalReference)
                     {
                         SegmentNumber = reader.ReadByte();
-                        int x8 = reader.ReadByte();
+                        reader.ReadByte(); //reserved
                         // Segment number 0xFF marks a moveable target, and the following word is
                         // an entry ordinal instead of an offset.
                         if (SegmentNumber != 0xff)
@@ -1548,7 +1548,7 @@ namespace Win16NewExecutableFormatViewer
                 // palette is read.
                 if (BitCount > 0 && BitCount < 24)
                 {
-                    coltablelength= (int)Math.Pow(2.0, (double)BitCount);
+                    coltablelength= (int)Math.Pow(2.0, BitCount);
                 }
 
                 ColorTable = new List<RgbQuad>();
@@ -1571,13 +1571,13 @@ namespace Win16NewExecutableFormatViewer
                 // to a multiple of four bytes. For example, width 32 at 4 bpp gives 16 bytes per
                 // row, and with Height 64 that is 32 rows or 512 bytes.
                 long xorbits = (long)Width * BitCount;
-                int xorbytelength = CheckedMaskLength((long)(Height / 2) * ((xorbits + 31) / 32 * 4), reader);
+                int xorbytelength = CheckedMaskLength((Height / 2) * ((xorbits + 31) / 32 * 4), reader);
                 XorMask = reader.ReadBytes(xorbytelength);
                 
 
                 // The AND mask uses 1 bit per pixel, also in four-byte rows. For example, width 32
                 // and Height 64 give 4 bytes x 32 rows = 128 bytes. It follows the XOR mask directly.
-                int andbytelength = CheckedMaskLength((long)(Height / 2) * ((Width + 31L) / 32 * 4), reader);
+                int andbytelength = CheckedMaskLength((Height / 2) * ((Width + 31L) / 32 * 4), reader);
                 AndMask = reader.ReadBytes(andbytelength);
 
                 XorMaskImage = BitmapUtilities.GetImageFromBytes(XorMask, Width, Height / 2, BitCount, Make(ColorTable));
@@ -1680,7 +1680,7 @@ namespace Win16NewExecutableFormatViewer
               
                
                 // Skips the 4-byte menu header before the first item.
-                uint version = reader.ReadUInt32();
+                reader.ReadUInt32();
                 /*
                 typedef struct _IMAGE_RESOURCE_MENU_HEADER {
                     unsigned short wVersion;

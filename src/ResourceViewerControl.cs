@@ -239,10 +239,10 @@ namespace Win16NewExecutableFormatViewer
             // image-height advance is then skipped, and only the 4 px gap is added.
             try
             {
-                graphics.DrawImage(icon.AndMaskImage, (int)6, (int)YPos);
+                graphics.DrawImage(icon.AndMaskImage, 6, YPos);
 
-                graphics.DrawImage(icon.XorMaskImage, (int)(16 + icon.AndMaskImage.Width), (int)YPos);
-                graphics.DrawImage(icon.IconImage, (int)(26 + icon.AndMaskImage.Width + icon.XorMaskImage.Width), (int)YPos);
+                graphics.DrawImage(icon.XorMaskImage, 16 + icon.AndMaskImage.Width, YPos);
+                graphics.DrawImage(icon.IconImage, 26 + icon.AndMaskImage.Width + icon.XorMaskImage.Width, YPos);
 
                 YPos += Math.Max(Math.Max(icon.AndMaskImage.Height, icon.XorMaskImage.Height), icon.IconImage.Height);
             }
