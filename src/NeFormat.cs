@@ -668,8 +668,8 @@ namespace Win16NewExecutableFormatViewer
                 public int SegmentOffset;
 
 
-                public bool IsExported { get { return (Flags & 1) > 0; } }
-                public bool IsGlobalDataSegment { get { return (Flags & 2) > 0; } }
+                public bool IsExported { get { return (Flags & (int)EntryFlags.Exported) > 0; } }
+                public bool IsGlobalDataSegment { get { return (Flags & (int)EntryFlags.GlobalSharedDataSegment) > 0; } }
                 /// <summary>
                 /// The bits above bit 2 give the word count. For example, Flags 0x0B gives 1.
                 /// </summary>
@@ -709,29 +709,29 @@ namespace Win16NewExecutableFormatViewer
                 /// <summary>
                 /// Bit 0 chooses between code and data, so exactly one of these two is true.
                 /// </summary>
-                public bool CodeSegment { get { return (Flags & 1) == 0; } }
-                public bool DataSegment { get { return (Flags & 1) > 0; } }
-                public bool LoaderAllocated { get { return (Flags & 2) > 0; } }
-                public bool SegmentIsLoaded { get { return (Flags & 4) > 0; } }
+                public bool CodeSegment { get { return (Flags & (int)SegmentFlags.DataSegment) == 0; } }
+                public bool DataSegment { get { return (Flags & (int)SegmentFlags.DataSegment) > 0; } }
+                public bool LoaderAllocated { get { return (Flags & (int)SegmentFlags.LoaderAllocatedMemory) > 0; } }
+                public bool SegmentIsLoaded { get { return (Flags & (int)SegmentFlags.SegmentIsLoaded) > 0; } }
 
-                public bool Movable { get { return (Flags & 0x10) > 0; } }
-                public bool Fixed { get { return (Flags & 0x10) == 0; } }
+                public bool Movable { get { return (Flags & (int)SegmentFlags.Movable) > 0; } }
+                public bool Fixed { get { return (Flags & (int)SegmentFlags.Movable) == 0; } }
 
-                public bool Sharable { get { return (Flags & 0x20) > 0; } }
-                public bool Nonsharable { get { return (Flags & 0x20) == 0; } }
+                public bool Sharable { get { return (Flags & (int)SegmentFlags.Sharable) > 0; } }
+                public bool Nonsharable { get { return (Flags & (int)SegmentFlags.Sharable) == 0; } }
 
-                public bool Preload { get { return (Flags & 0x40) > 0; } }
-                public bool LoadOnCall { get { return (Flags & 0x40) == 0; } }
+                public bool Preload { get { return (Flags & (int)SegmentFlags.Preload) > 0; } }
+                public bool LoadOnCall { get { return (Flags & (int)SegmentFlags.Preload) == 0; } }
 
                 /// <summary>
                 /// Bit 0x80 means execute-only for code and read-only for data, so at most one of
                 /// these is true.
                 /// </summary>
-                public bool ExecuteOnly { get { return (Flags & 0x80) > 0 && CodeSegment; } }
-                public bool ReadOnly { get { return (Flags & 0x80) > 0 && DataSegment; } }
+                public bool ExecuteOnly { get { return (Flags & (int)SegmentFlags.XOnly) > 0 && CodeSegment; } }
+                public bool ReadOnly { get { return (Flags & (int)SegmentFlags.XOnly) > 0 && DataSegment; } }
 
-                public bool ContainsRelocData { get { return (Flags & 0x100) > 0; } }
-                public bool Discardable { get { return (Flags & 0x1000) > 0; } }
+                public bool ContainsRelocData { get { return (Flags & (int)SegmentFlags.ContainsRelocData) > 0; } }
+                public bool Discardable { get { return (Flags & (int)SegmentFlags.DiscardableSegment) > 0; } }
             }
 
             /// <summary>
@@ -1656,11 +1656,11 @@ namespace Win16NewExecutableFormatViewer
 
                 public List<CMenuItem> Children = new List<CMenuItem>();
 
-                public bool IsGrayed { get { return (Flags & 1) > 0; } }
-                public bool IsDisabled { get { return (Flags & 2) > 0; } }
-                public bool IsChecked { get { return (Flags & 0x8) > 0; } }
-                public bool IsPopup { get { return ((Flags & 0x10) > 0); } }
-                public bool IsEnd { get { return ((Flags & 0x80) > 0); } }
+                public bool IsGrayed { get { return (Flags & (int)MenuFlags.MF_GRAYED) > 0; } }
+                public bool IsDisabled { get { return (Flags & (int)MenuFlags.MF_DISABLED) > 0; } }
+                public bool IsChecked { get { return (Flags & (int)MenuFlags.MF_CHECKED) > 0; } }
+                public bool IsPopup { get { return ((Flags & (int)MenuFlags.MF_POPUP) > 0); } }
+                public bool IsEnd { get { return ((Flags & (int)MenuFlags.MF_END) > 0); } }
             }
 
             public CMenuItem RootItem = null;
@@ -2218,7 +2218,7 @@ title ::= unicode string
                     accel.Event = reader.ReadUInt16();
                     accel.ID = reader.ReadUInt16();
 
-                    if ((accel.Flags & 0x80) > 0)
+                    if (accel.IsEnd)
                     {
                         done = true;
                     }
