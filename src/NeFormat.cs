@@ -888,7 +888,7 @@ namespace Win16NewExecutableFormatViewer
             /// shift 9 gives 512, so a resource at offset 0x20 starts at file byte 0x4000. Counts
             /// outside 4 to 9 fall back to 16.
             /// </summary>
-            internal int GetAlignShift()
+            internal int GetAlignmentSize()
             {
                 switch (AlignShift)
                 {
@@ -1408,7 +1408,7 @@ namespace Win16NewExecutableFormatViewer
 
                 foreach (var item in ResourceTable.TypeInfo)
                 {
-                    foreach (var items in item.NameInfo)
+                    foreach (var nameinfo in item.NameInfo)
                     {
                         CResource res = null;
 
@@ -1433,9 +1433,8 @@ namespace Win16NewExecutableFormatViewer
 
                         if (res != null)
                         {
-                            // Passes the unit size in bytes, not the shift count. Each subclass
-                            // multiplies the stored offset by it.
-                            res.Load(item, items, ResourceTable.GetAlignShift(), Data);
+                            // Each subclass multiplies the stored offset by the unit size in bytes.
+                            res.Load(item, nameinfo, ResourceTable.GetAlignmentSize(), Data);
                             result.Add(res);
                         }
                     }
@@ -1444,7 +1443,7 @@ namespace Win16NewExecutableFormatViewer
                 return result;
             }
 
-            public virtual void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public virtual void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
                 HeaderItem = Resource;
                 this.Data = Data;
@@ -1453,17 +1452,17 @@ namespace Win16NewExecutableFormatViewer
 
         public class CCursorResource : CResource
         {
-            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
-                base.Load(Resource, NameInfo, AlignShift, Data);
+                base.Load(Resource, NameInfo, AlignmentSize, Data);
             }
         }
 
         public class CBitmapResource : CResource
         {
-            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
-                base.Load(Resource, NameInfo, AlignShift, Data);
+                base.Load(Resource, NameInfo, AlignmentSize, Data);
             }
         }
 
@@ -1498,9 +1497,9 @@ namespace Win16NewExecutableFormatViewer
 
             private List<System.Drawing.Color> _BWColorTable = null;
 
-            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
-                base.Load(Resource, NameInfo, AlignShift, Data);
+                base.Load(Resource, NameInfo, AlignmentSize, Data);
 
                 //From the .ICO format:
                 //https://en.wikipedia.org/wiki/ICO_(file_format)#Icon_image
@@ -1524,7 +1523,7 @@ namespace Win16NewExecutableFormatViewer
 
                 // The resource offset is in alignment units. For example, offset 0x20 with
                 // 512-byte units starts at 0x4000.
-                reader.BaseStream.Seek(NameInfo.Offset * AlignShift, SeekOrigin.Begin);
+                reader.BaseStream.Seek(NameInfo.Offset * AlignmentSize, SeekOrigin.Begin);
 
 
                 // The header fields are read in file order, so the palette follows immediately
@@ -1669,13 +1668,13 @@ namespace Win16NewExecutableFormatViewer
             /// Builds a tree under RootItem. A popup opens a level, and an item carrying the end
             /// bit closes the current level and any enclosing levels that were also last.
             /// </summary>
-            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
-                base.Load(Resource, NameInfo, AlignShift, Data);
+                base.Load(Resource, NameInfo, AlignmentSize, Data);
 
                 BinaryReader reader = new BinaryReader(new MemoryStream(Data));
 
-                reader.BaseStream.Seek(NameInfo.Offset * AlignShift, SeekOrigin.Begin);
+                reader.BaseStream.Seek(NameInfo.Offset * AlignmentSize, SeekOrigin.Begin);
 
               
                
@@ -1722,7 +1721,7 @@ namespace Win16NewExecutableFormatViewer
 
                 // The end position is in the same units as the offset, scaled to bytes. Parsing
                 // never reads past it.
-                int endpos = (NameInfo.Offset + NameInfo.Length) * AlignShift;
+                int endpos = (NameInfo.Offset + NameInfo.Length) * AlignmentSize;
 
                 while (reader.BaseStream.Position < endpos) // ($280 up to $2F0) )
                 {
@@ -1914,9 +1913,9 @@ EDIT_CONTROL, BUTTON_CONTROL and SCROLL_CONTROL.
             /// Reads the dialog header only: style, item count, position and size, then the menu,
             /// class and caption as NUL-terminated strings. The controls are not read.
             /// </summary>
-            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
-                base.Load(Resource, NameInfo, AlignShift, Data);
+                base.Load(Resource, NameInfo, AlignmentSize, Data);
 
                 /*
 https://docs.microsoft.com/en-us/windows/win32/dlgbox/dlg-template
@@ -1928,7 +1927,7 @@ title ::= unicode string
 
                 BinaryReader reader = new BinaryReader(new MemoryStream(Data));
 
-                reader.BaseStream.Seek(NameInfo.Offset * AlignShift, SeekOrigin.Begin);
+                reader.BaseStream.Seek(NameInfo.Offset * AlignmentSize, SeekOrigin.Begin);
 
                 Style = reader.ReadUInt32();
                 NumberOfItems = reader.ReadByte();
@@ -1961,13 +1960,13 @@ title ::= unicode string
         {
             public List<string> Strings = new List<string>();
 
-            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
-                base.Load(Resource, NameInfo, AlignShift, Data);
+                base.Load(Resource, NameInfo, AlignmentSize, Data);
 
                 BinaryReader reader = new BinaryReader(new MemoryStream(Data));
 
-                reader.BaseStream.Seek(NameInfo.Offset * AlignShift, SeekOrigin.Begin);
+                reader.BaseStream.Seek(NameInfo.Offset * AlignmentSize, SeekOrigin.Begin);
 
                 Strings = new List<string>();
 
@@ -1993,17 +1992,17 @@ title ::= unicode string
 
         public class CFontDirResource : CResource
         {
-            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
-                base.Load(Resource, NameInfo, AlignShift, Data);
+                base.Load(Resource, NameInfo, AlignmentSize, Data);
             }
         }
 
         public class CFontResource : CResource
         {
-            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
-                base.Load(Resource, NameInfo, AlignShift, Data);
+                base.Load(Resource, NameInfo, AlignmentSize, Data);
             }
         }
 
@@ -2200,13 +2199,13 @@ title ::= unicode string
             /// <summary>
             /// Reads 5-byte records until one has flag bit 0x80. That last record is kept.
             /// </summary>
-            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
-                base.Load(Resource, NameInfo, AlignShift, Data);
+                base.Load(Resource, NameInfo, AlignmentSize, Data);
 
                 BinaryReader reader = new BinaryReader(new MemoryStream(Data));
 
-                reader.BaseStream.Seek(NameInfo.Offset * AlignShift, SeekOrigin.Begin);
+                reader.BaseStream.Seek(NameInfo.Offset * AlignmentSize, SeekOrigin.Begin);
 
 
                 bool done = false;
@@ -2231,25 +2230,25 @@ title ::= unicode string
 
         public class CRcDataResource : CResource
         {
-            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
-                base.Load(Resource, NameInfo, AlignShift, Data);
+                base.Load(Resource, NameInfo, AlignmentSize, Data);
             }
         }
 
         public class CGroupCursorResource : CResource
         {
-            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
-                base.Load(Resource, NameInfo, AlignShift, Data);
+                base.Load(Resource, NameInfo, AlignmentSize, Data);
             }
         }
 
         public class CGroupIconResource: CResource
         {
-            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignShift, byte[] Data)
+            public override void Load(CResourceTable.CTypeInfo Resource, CResourceTable.CNameInfo NameInfo, int AlignmentSize, byte[] Data)
             {
-                base.Load(Resource, NameInfo, AlignShift, Data);
+                base.Load(Resource, NameInfo, AlignmentSize, Data);
             }
         }
     }
