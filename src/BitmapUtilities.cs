@@ -95,7 +95,7 @@ namespace Win16NewExecutableFormatViewer
 
 		internal static Bitmap CreateIconFromMasks(Color color, Bitmap AndMaskImage, Bitmap XorMaskImage)
 		{
-			Bitmap Result = new Bitmap(XorMaskImage.Width, XorMaskImage.Height, PixelFormat.Format32bppArgb);
+			Bitmap result = new Bitmap(XorMaskImage.Width, XorMaskImage.Height, PixelFormat.Format32bppArgb);
 			var xend = XorMaskImage.Width;
 			var yend = XorMaskImage.Height;
 			int x = 0, y = 0;
@@ -106,8 +106,8 @@ namespace Win16NewExecutableFormatViewer
 				var pixel = XorMaskImage.GetPixel(x, y);
 				// Where the AND mask pixel is set, the XOR image is XORed with the given
 				// background colour; the result is always fully opaque.
-				var result = mask ? Color.FromArgb(pixel.R ^ color.R, pixel.G ^ color.G, pixel.B ^ color.B) : pixel;
-				Result.SetPixel(x, y, result);
+				var iconPixel = mask ? Color.FromArgb(pixel.R ^ color.R, pixel.G ^ color.G, pixel.B ^ color.B) : pixel;
+				result.SetPixel(x, y, iconPixel);
 				x++;
 				if (x >= xend)
 				{
@@ -118,7 +118,7 @@ namespace Win16NewExecutableFormatViewer
 				}
 
 			}
-			return Result;
+			return result;
 		}
 	}
 }

@@ -1579,7 +1579,7 @@ namespace Win16NewExecutableFormatViewer
                 int andbytelength = CheckedMaskLength((Height / 2) * ((Width + 31L) / 32 * 4), reader);
                 AndMask = reader.ReadBytes(andbytelength);
 
-                XorMaskImage = BitmapUtilities.GetImageFromBytes(XorMask, Width, Height / 2, BitCount, Make(ColorTable));
+                XorMaskImage = BitmapUtilities.GetImageFromBytes(XorMask, Width, Height / 2, BitCount, ToColorList(ColorTable));
                 AndMaskImage = BitmapUtilities.GetImageFromBytes(AndMask, Width, Height / 2, 1, BWColorTable());
 
                 IconImage = BitmapUtilities.CreateIconFromMasks(System.Drawing.Color.White, AndMaskImage, XorMaskImage);
@@ -1612,7 +1612,7 @@ namespace Win16NewExecutableFormatViewer
                 return _BWColorTable;
             }
 
-            private List<System.Drawing.Color> Make(List<RgbQuad> ColorTable)
+            private List<System.Drawing.Color> ToColorList(List<RgbQuad> ColorTable)
             {
                 var result = new List<System.Drawing.Color>();
 

@@ -165,7 +165,7 @@ namespace Win16NewExecutableFormatViewer
         /// </summary>
         int[] GetSegmentArray()
         {
-            float Increment = 640f * 1024 / (XCellCount * YCellCount);
+            float BytesPerCell = 640f * 1024 / (XCellCount * YCellCount);
 
             float EndBlock = 640 * 1024;
 
@@ -182,30 +182,30 @@ namespace Win16NewExecutableFormatViewer
                 // type get different shades.
                 regflip = !regflip;
 
-                int Offset = 0;
+                int CellType = 0;
 
                 // Reserved maps to type 0, which the painter leaves uncoloured.
                 switch (region.Type)
                 {
                     case NeFormat.CMemoryLayout.SegmentType.Reserved:
-                        Offset = 0;
+                        CellType = 0;
                         break;
                     case NeFormat.CMemoryLayout.SegmentType.DosBox:
-                        Offset = 1;
+                        CellType = 1;
                         break;
                     case NeFormat.CMemoryLayout.SegmentType.Code:
-                        Offset = 2;
+                        CellType = 2;
                         break;
                     case NeFormat.CMemoryLayout.SegmentType.Data:
-                        Offset = 3;
+                        CellType = 3;
                         break;
                 }
                 while (AddressPos < array.Length && RegionAddress < EndBlock && region.RegionEnd > RegionAddress)
                 {
-                    array[AddressPos] = Offset;
+                    array[AddressPos] = CellType;
                     if (regflip)
                         array[AddressPos] += 4096;
-                    var EndAddress = RegionAddress + Increment;
+                    var EndAddress = RegionAddress + BytesPerCell;
 
                     // A cell gets the relocation mark if any fixup address (RegionStart + offset)
                     // falls inside its byte range. One hit is enough.
@@ -236,10 +236,10 @@ namespace Win16NewExecutableFormatViewer
         /// </summary>
         int[] GetSegmentArray_SampleData()
         {
-            float Increment = 640f * 1024 / (XCellCount * YCellCount);
+            float BytesPerCell = 640f * 1024 / (XCellCount * YCellCount);
 
             int[] array = new int[XCellCount * YCellCount];
-            int OpenRefEnd = 8192;
+            int DosBoxEnd = 8192;
 
             int ArrayPos = 0;
 
@@ -247,10 +247,10 @@ namespace Win16NewExecutableFormatViewer
 
             float Addr = 0;
 
-            while (Addr < OpenRefEnd)
+            while (Addr < DosBoxEnd)
             {
                 array[ArrayPos++] = 1;
-                Addr += Increment;
+                Addr += BytesPerCell;
             }
 
             // Code, Data
@@ -269,13 +269,13 @@ namespace Win16NewExecutableFormatViewer
             {
                 // Skip boundaries already passed by the next cell, so each cell takes the type of
                 // the first boundary still ahead of it.
-                if (AddressArray[AddressPos] < Addr + Increment)
+                if (AddressArray[AddressPos] < Addr + BytesPerCell)
                 {
                     AddressPos++;
                     continue;
                 }
 
-                Addr += Increment;
+                Addr += BytesPerCell;
 
                 array[ArrayPos++] = IDArray[AddressPos];
 
