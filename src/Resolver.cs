@@ -120,15 +120,15 @@ namespace Win16NewExecutableFormatViewer
             {
                 foreach (var spath in SearchPath)
                 {
-                    var x = System.IO.Path.Combine(spath, ModuleName);
-                    if (System.IO.File.Exists(x + ".dll"))
+                    var candidate = System.IO.Path.Combine(spath, ModuleName);
+                    if (System.IO.File.Exists(candidate + ".dll"))
                     {
-                        path = x + ".dll";
+                        path = candidate + ".dll";
                         break;
                     }
-                    if (System.IO.File.Exists(x + ".exe"))
+                    if (System.IO.File.Exists(candidate + ".exe"))
                     {
-                        path = x + ".exe";
+                        path = candidate + ".exe";
                         break;
                     }
                 }
